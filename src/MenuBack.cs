@@ -1,0 +1,10 @@
+using UnityEngine;
+using UnityEngine.SceneManagement;
+
+public class MenuBack : MonoBehaviour
+{
+    public void BackToMenu()
+    {
+        SceneManager.LoadScene("Menu");
+    }
+}
