@@ -27,8 +27,7 @@ public class PauseMenu : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
-        // Input is read every frame, even while the window is hidden, so these keys also act
-        // during play.
+        // The menu sits on the quit window's object, so these keys act only while the window is shown.
         if(Input.GetKeyUp(KeyCode.Space))
         {
             if (quitSelected)
