@@ -189,7 +189,8 @@ public class GameMaster : MonoBehaviour
 
     void Update()
     {
-        if (GameIsOver)
+        // Movement pauses with the timer while the quit window is shown.
+        if (GameIsOver || QuitWindow.ScreenOn)
         {
             return;
         }

@@ -125,9 +125,14 @@ public class Player : MonoBehaviour
         return true;
     }
 
+    /// <summary>
+    /// A probe: it keeps the player's current hex either way.
+    /// </summary>
     public bool CheckCanMove(Vector3 newTargetHex)
     {
-        return CheckCanMove(newTargetHex, out _);
+        bool canMove = CheckCanMove(newTargetHex, out Hex prevHex);
+        currentHex2 = prevHex;
+        return canMove;
     }
 
     void Start()

@@ -3,7 +3,7 @@ using UnityEngine.SceneManagement;
 
 /// <summary>
 /// Toggles the quit window on Escape and owns the static ScreenOn flag that also stops the game
-/// timer.
+/// timer and the pieces.
 /// </summary>
 public class QuitWindow : MonoBehaviour
 {

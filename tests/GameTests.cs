@@ -243,6 +243,34 @@ public class GameTests
     }
 
     [Fact]
+    public void MoveKeysLeaveBothPiecesWhereTheyAreWhileTheQuitWindowIsShown()
+    {
+        StartGame();
+        Tap("Escape");
+        Tap("A");
+        Tap("D");
+        Frames(1);
+        AssertStays(Scenes.player1, Scenes.hexes[0]);
+        AssertStays(Scenes.player2, Scenes.hexes[33]);
+        Assert.False(Scenes.popUp.activeSelf);
+    }
+
+    [Fact]
+    public void CheckIsNotStuckFindsAFreeNeighbourAndLeavesThePiecesTileAsItWas()
+    {
+        StartGame();
+        Assert.True(Scenes.master.CheckIsNotStuck(Scenes.player1));
+        Assert.Same(Scenes.hexes[0], Scenes.player1.CurrentHex2);
+
+        // Tile 1 is a corner: the board's edge, the opponent on tile 5 and its tiles 2 and 6.
+        Scenes.player2.currentHex2 = Scenes.hexes[4];
+        Scenes.hexes[1].SetConquered(Scenes.player2);
+        Scenes.hexes[5].SetConquered(Scenes.player2);
+        Assert.False(Scenes.master.CheckIsNotStuck(Scenes.player1));
+        Assert.Same(Scenes.hexes[0], Scenes.player1.CurrentHex2);
+    }
+
+    [Fact]
     public void AVideoShowsItsCaptionHidesHalfASecondAfterItEndsAndEscapeSkipsIt()
     {
         Program.Open("Gallery");
