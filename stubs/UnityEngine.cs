@@ -6,7 +6,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Runtime.CompilerServices;
 using Newtonsoft.Json;
 
 namespace UnityEngine
@@ -14,10 +13,6 @@ namespace UnityEngine
     public class Object
     {
         public static implicit operator bool(Object exists) => !ReferenceEquals(exists, null);
-        public static bool operator ==(Object a, Object b) => ReferenceEquals(a, b);
-        public static bool operator !=(Object a, Object b) => !ReferenceEquals(a, b);
-        public override bool Equals(object other) => ReferenceEquals(this, other);
-        public override int GetHashCode() => RuntimeHelpers.GetHashCode(this);
     }
 
     public class ScriptableObject : Object { }
