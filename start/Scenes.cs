@@ -12,7 +12,8 @@ using UnityEngine.Video;
 public static class Scenes
 {
     private static readonly int[] ColumnSizes = { 4, 5, 6, 7, 6, 5, 4 };
-    public const float ColumnSpacing = 15f, RowSpacing = 17.325f, TileRadius = 5f;
+    // Player's default distanceSide and distanceStraight; the radius keeps a raised tile's centre.
+    private const float ColumnSpacing = 15f, RowSpacing = 17.325f, TileRadius = 5f;
 
     // What the screen shows, kept for the console and the tests.
     public static GameMaster master;
