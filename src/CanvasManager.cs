@@ -489,6 +489,11 @@ public class CanvasManager : MonoBehaviour
     /// </summary>
     public void Interpret()  // Validates wether the picked answer is right or wrong
     {
+        if (interpretClicked)
+        {
+            return;
+        }
+
         interpretClicked = true;
         if (correctAnswer == pickedAnswer)
         {

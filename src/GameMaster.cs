@@ -196,7 +196,7 @@ public class GameMaster : MonoBehaviour
         }
 
         // The keys are separate ifs, so several released in the same frame each try a move. The
-        // second one fails because a move sets the popup on only on arrival.
+        // second one fails because the piece is already travelling.
         if (Input.GetKeyUp(KeyCode.W))
         {
             NorthPress();

@@ -27,7 +27,13 @@ public class PauseMenu : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
-        // The menu sits on the quit window's object, so these keys act only while the window is shown.
+        // Input is read every frame, even while the window is hidden, so the keys are ignored until
+        // the window is shown.
+        if (!QuitWindow.ScreenOn)
+        {
+            return;
+        }
+
         if(Input.GetKeyUp(KeyCode.Space))
         {
             if (quitSelected)

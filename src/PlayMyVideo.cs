@@ -67,10 +67,10 @@ public class PlayMyVideo : MonoBehaviour
         }
         videoPlaying = false;
 
-        if (!videoPlaying)
+        // Keeps the last frame on screen for half a second before hiding the player.
+        yield return new WaitForSeconds(0.5f);
+        if (!videoPlaying) // unless another clip has started meanwhile
         {
-            // Keeps the last frame on screen for half a second before hiding the player.
-            yield return new WaitForSeconds(0.5f);
             vidPlayer.gameObject.SetActive(false);
         }
     }

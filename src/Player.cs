@@ -61,11 +61,11 @@ public class Player : MonoBehaviour
 
     /// <summary>
     /// Moves are only checked against the target. The piece and its hex are lowered at once, and
-    /// are raised again on arrival.
+    /// are raised again on arrival. No move is taken while the piece is still travelling.
     /// </summary>
     public void MovePlayer(Vector3 newTargetHex)
     {
-        if(!CheckCanMove(newTargetHex, out Hex prevHex))
+        if(startTimer || !CheckCanMove(newTargetHex, out Hex prevHex))
         {
             return;
         }

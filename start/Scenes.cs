@@ -112,11 +112,12 @@ public static class Scenes
         player1.questionCanvas = canvas;
         player2.questionCanvas = canvas;
 
-        // The pause menu sits on the window, so it only acts while the window is shown.
+        // The pause menu sits beside the quit window, not on the window it shows, so it reads keys
+        // every frame.
         window = Child(canvasObject);
         optionTexts = new[] { Ui<TextMeshProUGUI>(window, "Sair para o menu"), Ui<TextMeshProUGUI>(window, "Continuar") };
         optionButtons = Enumerable.Range(0, 3).Select(_ => Ui<Button>(window)).ToArray();
-        Fill(window.AddComponent<PauseMenu>(), ("answerC", optionButtons[0]), ("answerD", optionButtons[1]),
+        Fill(quitWindow.gameObject.AddComponent<PauseMenu>(), ("answerC", optionButtons[0]), ("answerD", optionButtons[1]),
             ("nullButton", optionButtons[2]), ("textA", optionTexts), ("quitWindow", quitWindow));
         quitWindow.windowQuit = window;
         quitWindow.canvasManager = canvas;

@@ -71,7 +71,8 @@ public class GameTests
         StartGame();
         Hex target = Scenes.hexes[4]; // column 2, row 1
         Tap("Q");
-        Frames(0.5f);
+        Tap("Q"); // refused while the piece travels
+        Frames(0.25f);
         Assert.NotEqual(target.transform.position.x, Scenes.player1.transform.parent.position.x);
         Assert.False(Scenes.popUp.activeSelf);
 
@@ -114,14 +115,15 @@ public class GameTests
         Scenes.canvas.correctAnswer = 3; // C, which A picks
         Tap("A");
         Tap("Space");
+        Tap("Space"); // a second submit of the same answer is ignored
         Assert.Equal("Game", Engine.Scene);
         Assert.Same(Scenes.questionRight, Scenes.questionImage.sprite);
         Assert.Equal("1", Scenes.score1.text);
         Assert.Same(Scenes.player1, Scenes.hexes[1].ConqueredPlayer);
 
-        Frames(1.5f);
+        Frames(1.25f);
         Assert.True(Scenes.p1Turn.activeSelf);
-        Frames(0.5f);
+        Frames(0.75f);
         Assert.True(Scenes.p2Turn.activeSelf);
         Assert.False(Scenes.p1Turn.activeSelf);
         Assert.Equal(2, Scenes.master.playTurn);
@@ -224,6 +226,10 @@ public class GameTests
     public void EscapeShowsTheQuitWindowWhichStopsTheTimerThenResumesOrQuitsToTheMenu()
     {
         StartGame();
+        Tap("A"); // a move, then Space while the window is hidden
+        Tap("Space");
+        Assert.Equal("Game", Engine.Scene);
+
         Tap("Escape");
         Assert.True(Scenes.window.activeSelf);
         string time = Scenes.timer.text;
