@@ -141,39 +141,39 @@ public class GameMaster : MonoBehaviour
     {
         Player player = (playTurn == 1 ? player1 : player2).GetComponent<Player>();
 
-        player.GetComponent<Player>().MovePlayer( player.playerPivot.position + Vector3.back * player.distanceStraight );
+        player.MovePlayer( player.playerPivot.position + Vector3.back * player.distanceStraight );
     }
     public void SouthPress()
     {
         Player player = (playTurn == 1 ? player1 : player2).GetComponent<Player>();
 
-        player.GetComponent<Player>().MovePlayer( player.playerPivot.position + Vector3.forward * player.distanceStraight );
+        player.MovePlayer( player.playerPivot.position + Vector3.forward * player.distanceStraight );
     }
 
     public void NortheastPress()
     {
         Player player = (playTurn == 1 ? player1 : player2).GetComponent<Player>();
 
-        player.GetComponent<Player>().MovePlayer( player.playerPivot.position + Vector3.back * player.distanceStraight / 2 + Vector3.left * player.distanceSide );
+        player.MovePlayer( player.playerPivot.position + Vector3.back * player.distanceStraight / 2 + Vector3.left * player.distanceSide );
     }
     public void NorthwestPress()
     {
         Player player = (playTurn == 1 ? player1 : player2).GetComponent<Player>();
 
-        player.GetComponent<Player>().MovePlayer( player.playerPivot.position + Vector3.back * player.distanceStraight / 2 + Vector3.right * player.distanceSide );
+        player.MovePlayer( player.playerPivot.position + Vector3.back * player.distanceStraight / 2 + Vector3.right * player.distanceSide );
     }
 
     public void SoutheastPress()
     {
         Player player = (playTurn == 1 ? player1 : player2).GetComponent<Player>();
 
-        player.GetComponent<Player>().MovePlayer( player.playerPivot.position + Vector3.forward * player.distanceStraight / 2 + Vector3.left * player.distanceSide );
+        player.MovePlayer( player.playerPivot.position + Vector3.forward * player.distanceStraight / 2 + Vector3.left * player.distanceSide );
     }
     public void SouthwestPress()
     {
         Player player = (playTurn == 1 ? player1: player2).GetComponent<Player>();
 
-        player.GetComponent<Player>().MovePlayer( player.playerPivot.position + Vector3.forward * player.distanceStraight / 2 + Vector3.right * player.distanceSide );
+        player.MovePlayer( player.playerPivot.position + Vector3.forward * player.distanceStraight / 2 + Vector3.right * player.distanceSide );
     }
     
     void Start()
