@@ -416,7 +416,7 @@ public class CanvasManager : MonoBehaviour
         nullButton.Select();
     }
 
-    public void wait5SecTime()
+    public void ChangeTurnAfterDelay()
     {
         StartCoroutine(Timer());
     }
@@ -444,14 +444,14 @@ public class CanvasManager : MonoBehaviour
 
         if (turn == Turn.Player1)
         {
-            wait5SecTime();
+            ChangeTurnAfterDelay();
             playerCached = Player1.GetComponent<Player>();
             scorePlayer1++;
             p1Score.text = scorePlayer1.ToString();
         }
         else
         {
-            wait5SecTime();
+            ChangeTurnAfterDelay();
             playerCached = Player2.GetComponent<Player>();
             scorePlayer2++;
             p2Score.text = scorePlayer2.ToString();
@@ -465,11 +465,11 @@ public class CanvasManager : MonoBehaviour
         //  calls Change Turn
         if (turn == Turn.Player1)
         {
-            wait5SecTime();
+            ChangeTurnAfterDelay();
         }
         else
         {
-            wait5SecTime();
+            ChangeTurnAfterDelay();
         }
     }
 
