@@ -274,13 +274,9 @@ public class CanvasManager : MonoBehaviour
                 yield return null; // Delay
             }
 
-            AnswerData[] answerData = questionData.answers;
             // Shuffling the answers here means the correct option lands in a random slot for every
             // question.
-            answerData = ShuffleArray<AnswerData>(answerData);
-
-            // Update
-            questionData.answers = answerData;
+            questionData.answers = ShuffleArray<AnswerData>(questionData.answers);
             availableQuestionsData[i] = questionData;
         }
     }

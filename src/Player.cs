@@ -205,7 +205,6 @@ public class Player : MonoBehaviour
 
     public void detectHex(Collider col)  // Checks which hex the player is on at a certain point by checking zone colliders
     {
-        int layer = col.gameObject.layer;
     }
 
     // Checks if next hex exists
